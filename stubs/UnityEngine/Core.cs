@@ -131,7 +131,9 @@ namespace UnityEngine
             get => isEnabled;
             set
             {
-                if (value != isEnabled && (isEnabled = value) && awake && gameObject.activeInHierarchy)
+                bool enabling = value && !isEnabled;
+                isEnabled = value;
+                if (enabling && awake && gameObject.activeInHierarchy)
                 {
                     Engine.Call(this, "OnEnable");
                 }
