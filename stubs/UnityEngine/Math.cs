@@ -42,7 +42,6 @@ namespace UnityEngine
         public static float Dot(Vector3 a, Vector3 b) => Num.Vector3.Dot(a.N, b.N);
         public static Vector3 operator +(Vector3 a, Vector3 b) => new(a.N + b.N);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new(a.N - b.N);
-        public static Vector3 operator -(Vector3 a) => new(-a.N);
         public static Vector3 operator *(Vector3 a, float d) => new(a.N * d);
         public static Vector3 operator *(float d, Vector3 a) => new(a.N * d);
         public static Vector3 operator /(Vector3 a, float d) => new(a.N / d);

@@ -58,6 +58,9 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>
+    /// Keeps the parameters that it is given; there are no clips to play.
+    /// </summary>
     public class Animator : Behaviour
     {
         readonly Dictionary<string, float> floats = new();
@@ -65,7 +68,6 @@ namespace UnityEngine
 
         public void SetFloat(string name, float value) => floats[name] = value;
         public void SetBool(string name, bool value) => bools[name] = value;
-        public float GetFloat(string name) => floats.GetValueOrDefault(name);
         public bool GetBool(string name) => bools.GetValueOrDefault(name);
     }
 
