@@ -28,10 +28,13 @@ public class AbilityManager : MonoBehaviour
 
     /// <summary>
     /// Pads every parallel list to ten entries so AddAbility and Update can index slots 0 to 9
-    /// directly; serialized abilities end up ahead of these nulls.
+    /// directly; serialized abilities are then added back through AddAbility, so they take the first
+    /// slots with their hitboxes and icons.
     /// </summary>
     private void Awake()
     {
+        List<ActiveAbility> assigned = new(abilities);
+        abilities.Clear();
         for (int i = 0; i < 10; i++)
         {
             abilities.Add(null);
@@ -41,6 +44,7 @@ public class AbilityManager : MonoBehaviour
             states.Add(AbilityState.ready);
             hitboxes.Add(null);
         }
+        assigned.FindAll(ability => ability != null).ForEach(AddAbility);
     }
     void Start()
     {

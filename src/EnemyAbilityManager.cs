@@ -33,6 +33,7 @@ public class EnemyAbilityManager : MonoBehaviour
     void Start()
     {
         navMeshAgent = GetComponent<NavMeshAgent>();
+        playerTransform = GameObject.FindWithTag("Player")?.transform;
         // Speed is saved up front so it can be restored after a freezing ability ends.
         speed = navMeshAgent.speed;
         for (int i = 0; i < 10; i++)
@@ -66,9 +67,6 @@ public class EnemyAbilityManager : MonoBehaviour
                 activeTimes[i] = abilities[i].ActiveTime;
                 castTimes[i] = abilities[i].CastTime;
                 states[i] = AbilityState.ready;
-                // Looked up only when at least one ability is present; with none, Update
-                // dereferences a null transform.
-                playerTransform = GameObject.FindWithTag("Player")?.transform;
             }
         }
     }

@@ -53,8 +53,9 @@ public class LevelManager : MonoBehaviour
     
     void Update()
     {
-        // Levels up at most once per frame; leftover XP triggers another level on the next frame.
-        if(currentXP >= maxXP)
+        // Levels up at most once per frame, and not while an offer is open; leftover XP triggers
+        // another level once the ability is chosen.
+        if(currentXP >= maxXP && !levelUpPanel.activeSelf)
         {
             if(level >= maxLevel)
             {

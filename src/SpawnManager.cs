@@ -19,6 +19,7 @@ public class SpawnManager : MonoBehaviour
     public Transform playerTransform; 
 
     private float timer = 0f;
+    private const int maxSpawnTries = 100;
 
     private List<GameObject> spawnedEnemies = new List<GameObject>();
 
@@ -54,7 +55,9 @@ public class SpawnManager : MonoBehaviour
 
         Vector3 spawnPosition;
 
-        // Retries with no limit; if no point satisfies both distances, this loop never ends.
+        // Retries up to maxSpawnTries times; if no point satisfies both distances, this spawn is
+        // skipped.
+        int tries = 0;
         do
         {
            
@@ -63,8 +66,12 @@ public class SpawnManager : MonoBehaviour
             spawnPosition = transform.position + Random.insideUnitSphere * spawnRadius;
             spawnPosition.y = 0; 
         }
-        while (Vector3.Distance(spawnPosition, playerTransform.position) < minDistanceFromPlayer ||
-               IsPositionCollidingWithEnemies(spawnPosition));
+        while ((Vector3.Distance(spawnPosition, playerTransform.position) < minDistanceFromPlayer ||
+               IsPositionCollidingWithEnemies(spawnPosition)) && ++tries < maxSpawnTries);
+        if (tries == maxSpawnTries)
+        {
+            return;
+        }
 
         GameObject enemy = Instantiate(enemyPrefab, spawnPosition, Quaternion.identity);
 
@@ -77,14 +84,19 @@ public class SpawnManager : MonoBehaviour
 
         Vector3 spawnPosition;
 
+        int tries = 0;
         do
         {
            
             spawnPosition = transform.position + Random.insideUnitSphere * spawnRadius;
             spawnPosition.y = 0; 
         }
-        while (Vector3.Distance(spawnPosition, playerTransform.position) < minDistanceFromPlayer ||
-               IsPositionCollidingWithEnemies(spawnPosition));
+        while ((Vector3.Distance(spawnPosition, playerTransform.position) < minDistanceFromPlayer ||
+               IsPositionCollidingWithEnemies(spawnPosition)) && ++tries < maxSpawnTries);
+        if (tries == maxSpawnTries)
+        {
+            return;
+        }
 
         GameObject enemy = Instantiate(bossPrefab, spawnPosition, Quaternion.identity);
 

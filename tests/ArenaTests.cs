@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using TMPro;
 using UnityEngine;
 using UnityEngine.AI;
@@ -37,7 +39,7 @@ public class ArenaTests
 
     static GameObject[] Named(string name) => Engine.objects.Where(g => g.name == name && g.activeSelf).ToArray();
 
-    GameObject[] PlayerHitboxes => Engine.objects.Where(g => g.name == "Hitbox(Clone)" && g.transform.parent == player.transform).ToArray();
+    GameObject[] PlayerHitboxes => Engine.objects.Where(g => g.name == "Hitbox(Clone)" && g.transform.parent == Player.Instance.transform).ToArray();
 
     /// <summary>
     /// Runs frames until the condition holds, and returns how long that took.
@@ -101,6 +103,27 @@ public class ArenaTests
         Assert.Equal(0, overlay.fillAmount);
         Assert.False(hitbox.activeSelf);
         Assert.True(player.currentMana < 10);
+
+        // An ability assigned in the Inspector keeps its slot, gets its hitbox, and the starter
+        // takes the next slot.
+        Action build = Engine.scenes["Arena"];
+        Engine.scenes["Armed"] = () =>
+        {
+            build();
+            ActiveAbility stab = Find<LevelManager>("LevelManager").learnables[0];
+            stab.Key = KeyCode.Q;
+            Engine.Set(Find<AbilityManager>("Player"), "abilities", new List<ActiveAbility> { stab });
+        };
+        SceneManager.LoadScene("Armed");
+        Engine.Frame(FrameTime);
+        Input.Press(KeyCode.Q);
+        Engine.Frame(FrameTime);
+        Assert.Equal(85, Player.Instance.currentMana, 0.5);
+        Until(() => PlayerHitboxes.Any(h => h.activeSelf), 1);
+        float mana = Player.Instance.currentMana;
+        Input.Press(KeyCode.Mouse0);
+        Engine.Frame(FrameTime);
+        Assert.Equal(mana - 10, Player.Instance.currentMana, 0.5);
     }
 
     [Fact]
@@ -185,7 +208,8 @@ public class ArenaTests
         Find<Enemy>("Guard2").TakeDamage(30);
         Engine.Frame(FrameTime);
         Assert.Equal(20, bar.value);
-        levels.GainXp(10);
+        // 30 XP more than the level needs, which waits while the offer is open.
+        levels.GainXp(40);
         KeyCode[] keys = { KeyCode.Mouse1, KeyCode.Q, KeyCode.F, KeyCode.E };
         for (int level = 2; level <= 5; level++)
         {
@@ -196,6 +220,9 @@ public class ArenaTests
             offers = offers.Select(o => Find<TextMeshProUGUI>(o).text).ToArray();
             Assert.Equal(3, offers.Distinct().Count());
             Assert.All(offers, offer => Assert.Contains(levels.learnables, a => a.AbilityName == offer));
+            Engine.Frame(FrameTime);
+            Assert.Equal(level.ToString(), Find<TextMeshProUGUI>("Level").text);
+            Assert.Equal(offers[1], Find<TextMeshProUGUI>("Choice2Name").text);
             ActiveAbility chosen = levels.learnables.First(a => a.AbilityName == offers[1]);
             Arena.Click("Choice2");
             Assert.Equal(1, Time.timeScale);
@@ -218,7 +245,7 @@ public class ArenaTests
     }
 
     [Fact]
-    public void EnemiesSpawnAtTheIntervalApartUpToTheCapOfLivingOnes()
+    public async Task EnemiesSpawnAtTheIntervalApartUpToTheCapOfLivingOnes()
     {
         player.damageResist = 1;
         Find<SpawnManager>("Spawner").maxEnemies = 3;
@@ -234,6 +261,12 @@ public class ArenaTests
         Assert.Equal(3, Named("Enemy(Clone)").Length);
         Named("Enemy(Clone)")[0].GetComponent<Enemy>().TakeDamage(100);
         Assert.InRange(Until(() => Named("Enemy(Clone)").Length == 3), 0, 3);
+
+        // With no point far enough from the player, the spawn is skipped and the game goes on.
+        Find<SpawnManager>("Spawner").minDistanceFromPlayer = 100;
+        Named("Enemy(Clone)")[0].GetComponent<Enemy>().TakeDamage(100);
+        await Task.Run(() => Run(3.1f)).WaitAsync(TimeSpan.FromSeconds(10));
+        Assert.Equal(2, Named("Enemy(Clone)").Length);
     }
 
     [Fact]
