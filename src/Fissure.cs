@@ -9,14 +9,14 @@ public class Fissure : ActiveAbility
     /// </summary>
     public override IEnumerator HitboxFunction(int count, float activeTime, GameObject hitbox)
     {
-        Transform playerPosition = GameObject.FindWithTag("Player")?.transform;
+        Transform playerTransform = GameObject.FindWithTag("Player")?.transform;
         // Example: activeTime 1 with count 5 gives a 0.2 second step, of which the hitbox is live
         // for 0.1.
         float interval = activeTime / count;
         float distance = 1f;
         // Direction and start are captured once, so turning mid-cast does not bend the line.
-        Vector3 forward = playerPosition.forward;
-        Vector3 startingPosition = playerPosition.position + forward * 1f;
+        Vector3 forward = playerTransform.forward;
+        Vector3 startingPosition = playerTransform.position + forward * 1f;
 
         for (int i = 0; i < count; i++)
         {
